@@ -206,7 +206,7 @@ namespace Demo
                     
                     // The decode result is only fetched when a rear image exists. A return of 0
                     // means no decode result.
-                    if (GetDecode(ref DecodeResult, ref DecodeType, ref DecodeLength) == 0)
+                    if (GetDecode(ref DecodeResult, ref DecodeLength, ref DecodeType) == 0)
 
                         this.Invoke(new Action(result));
                     else
