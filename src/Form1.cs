@@ -94,7 +94,8 @@ namespace Demo
 
         public void result()
         {
-            m_result.Text = "Decode Error!";
+            if (this.m_cbbDecode.SelectedIndex != 0)
+                m_result.Text = "Decode Error!";
         }
 
         /// <summary>
@@ -217,9 +218,9 @@ namespace Demo
                         // Encoding.Default is the system ANSI code page, so the text depends on
                         // the machine's locale.
                         barcode =Encoding.Default.GetString(DecodeData);
+                        // Shows the decode result only when a decode mode other than None is selected.
+                        this.Invoke(new Action(cbbSelected));
                     }
-                    // Shows the decode result only when a decode mode other than None is selected.
-                    this.Invoke(new Action(cbbSelected));
                 }
             }
             if (2 == flag)
@@ -284,6 +285,8 @@ namespace Demo
                 if (0 == iResult)
                 {
                     MessageBox.Show("Open Scanner Error!");
+                    bIsScanning = false;
+                    setButton();
                     return;
                 }
                 // The argument 0 is passed as the page count for this scan.
@@ -291,12 +294,16 @@ namespace Demo
                 if (0 == iResult)
                 {
                     MessageBox.Show("Start Scanner Error!");
+                    bIsScanning = false;
+                    setButton();
                     return;
                 }
             }
             catch (Exception x)
             {
                 MessageBox.Show(x.Message);
+                bIsScanning = false;
+                setButton();
             }
         }
 

@@ -169,6 +169,37 @@ namespace Demo.Tests
         }
 
         [Fact]
+        public void StartWithNoScannerLetsStartAndExitBeUsedAgain()
+        {
+            Run(StartWithNoScanner);
+        }
+
+        static void StartWithNoScanner()
+        {
+            string feeder = Environment.GetEnvironmentVariable("SCAN_FEEDER");
+            Environment.SetEnvironmentVariable("SCAN_FEEDER", null);
+            using (Form form = Show())
+            using (System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                // Answers the "Open Scanner Error!" box.
+                answer.Tick += delegate
+                {
+                    foreach (Form open in Application.OpenForms.Cast<Form>().Where(open => open != form).ToList())
+                    {
+                        open.Close();
+                    }
+                };
+                answer.Start();
+                Press(form, "buttonStartScan");
+                Environment.SetEnvironmentVariable("SCAN_FEEDER", feeder);
+                Assert.True(form.Controls["buttonStartScan"].Enabled);
+                Assert.False(form.Controls["buttonStopScan"].Enabled);
+                Press(form, "buttonExit");
+                Assert.False(form.Visible);
+            }
+        }
+
+        [Fact]
         public void DecodeShowsTheWholeCodeOfTheSelectedKind()
         {
             Run(Decode);
@@ -183,7 +214,10 @@ namespace Demo.Tests
                 Assert.Equal("INVOICE-4711", form.Controls["m_result"].Text);
                 Select(form, 1);
                 Scan(form, false);
-                Assert.Equal("", form.Controls["m_result"].Text);
+                Assert.Equal("Decode Error!", form.Controls["m_result"].Text);
+                Select(form, 0);
+                Scan(form, false);
+                Assert.Equal(" ", form.Controls["m_result"].Text);
             }
         }
     }
