@@ -1,6 +1,6 @@
 STUBS = $(CURDIR)/stubs
 SCAN_FEEDER ?= $(STUBS)/sheets
-# Backslash paths of Form1.cs under Mono, and the stand-ins for ScanDll.dll and kernel32.dll.
+# Backslash paths of src/Demo.cs under Mono, and the stand-ins for ScanDll.dll and kernel32.dll.
 RUNENV = MONO_IOMAP=all LD_LIBRARY_PATH=$(STUBS) LD_PRELOAD=$(STUBS)/libkernel32.so SCAN_FEEDER=$(SCAN_FEEDER)
 
 .PHONY: stubs build test run
