@@ -145,8 +145,8 @@ namespace Demo
             this.MaximizeBox = false;
             this.Name = "Demo";
             this.Text = "Demo";
-            this.Load += new System.EventHandler(this.Form1_Load);
-            this.Leave += new System.EventHandler(this.Form1_Leave);
+            this.Load += new System.EventHandler(this.Demo_Load);
+            this.Leave += new System.EventHandler(this.Demo_Leave);
             this.statusStrip1.ResumeLayout(false);
             this.statusStrip1.PerformLayout();
             this.ResumeLayout(false);

@@ -115,7 +115,7 @@ namespace Demo
                 PageNum++;
                 ImageDataAndInfo imgFront = new ImageDataAndInfo();
                 ImageDataAndInfo imgRear = new ImageDataAndInfo();
-                // Form1_Load leaves a trailing backslash on the path, so this yields a doubled
+                // Demo_Load leaves a trailing backslash on the path, so this yields a doubled
                 // separator, which Windows path parsing accepts.
                 string strPathF = m_path.Text + @"\";
                 string strPathR = m_path.Text + @"\";
@@ -307,7 +307,7 @@ namespace Demo
             }
         }
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void Demo_Load(object sender, EventArgs e)
         {
 
             m_path.Text = System.AppDomain.CurrentDomain.BaseDirectory + @"images\";
@@ -334,7 +334,7 @@ namespace Demo
             
         }
 
-        private void Form1_Leave(object sender, EventArgs e)
+        private void Demo_Leave(object sender, EventArgs e)
         {
             if (bIsScanning)
             {
@@ -345,7 +345,7 @@ namespace Demo
         }
 
         /// <summary>
-        /// The values 0, 1 and 2 written here follow the item order added in Form1_Load: None, ID
+        /// The values 0, 1 and 2 written here follow the item order added in Demo_Load: None, ID
         /// Code and QR.
         /// </summary>
         private void m_cbbDecode_SelectedIndexChanged(object sender, EventArgs e)
