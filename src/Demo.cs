@@ -50,7 +50,7 @@ namespace Demo
         SCAN_FINISH_CALLBACK finish;
         bool bIsScanning = false;
 
-        IntPtr DecodeResult = (IntPtr)0;
+        IntPtr DecodeResult = IntPtr.Zero;
         int DecodeLength;
         int DecodeType;
         String cConfigureIni = System.AppDomain.CurrentDomain.BaseDirectory + @"IniFile\configure.ini";
@@ -235,8 +235,7 @@ namespace Demo
 
         private void buttonBrowse_Click(object sender, EventArgs e)
         {
-            DialogResult OK = folderBrowserDialog1.ShowDialog();
-            if (OK.Equals(DialogResult.OK))
+            if (folderBrowserDialog1.ShowDialog() == DialogResult.OK)
             {
                 m_path.Text = folderBrowserDialog1.SelectedPath;
             }
